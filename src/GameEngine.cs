@@ -66,8 +66,8 @@ namespace QuavaRa {
             _pauseMenu.OnSkipLevel += OnSkipLevel;
             _pauseMenu.OnGameReplay += OnReplayGame;
             _completeMenu.OnGameRestart += OnRestartGame;
-            // When an interstitial ad closes, the level restarts directly.
-            PluginsManager.Instance.OnInterstitialAdHide += RestartLevel;
+            // When an interstitial ad closes, the level restarts unless the game is paused.
+            PluginsManager.Instance.OnInterstitialAdHide += OnInterstitialAdHide;
             _coins = new List<Coin>();
             LoadLevel(GameManager.Instance.WorldScene, GameManager.Instance.LevelNumber);
         }
@@ -80,7 +80,7 @@ namespace QuavaRa {
             _pauseMenu.OnSkipLevel -= OnSkipLevel;
             _pauseMenu.OnGameReplay -= OnReplayGame;
             _completeMenu.OnGameRestart -= OnRestartGame;
-            PluginsManager.Instance.OnInterstitialAdHide -= RestartLevel;
+            PluginsManager.Instance.OnInterstitialAdHide -= OnInterstitialAdHide;
             _portal.OnTeleportStarted -= OnPlayerStartTeleporting;
             _portal.OnTeleportFinished -= OnPlayerTeleported;
             _player.OnPlayerStartDying -= OnPlayerStartDying;

@@ -578,7 +578,7 @@ namespace QuavaRa
             PluginsManager.Instance.IncrementAchievement(achievement.GsId, percent * 100, callback);
         }
 
-        public void ReportScore(string id, int score, Action<bool> callback)
+        public void ReportScore(string id, int score, Action<bool> callback = null)
         {
             var leaderboard = GetLeaderboardByid(id);
 

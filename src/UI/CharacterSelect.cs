@@ -103,8 +103,8 @@ namespace QuavaRa.UI
                 {
                     OnCharacterItemClicked(item.Index);
                 };
-                // Listeners are added on every Open and never removed here, so reopening stacks
-                // duplicate click handlers on each item.
+                // AddListener replaces the item's earlier code-added listeners, so reopening does
+                // not stack duplicate click handlers on each item.
                 item.AddListener(action);
             }
             

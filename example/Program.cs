@@ -1,0 +1,147 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using QuavaRa.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example;
+
+/// <summary>
+/// Starts the game as the engine would (build list, scenes, prefabs, scene 0), then runs one typed
+/// command a line from standard input until it ends.
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        string data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("QUAVARA_DATA");
+        if (string.IsNullOrEmpty(data))
+            data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuavaRa");
+        Directory.CreateDirectory(data);
+        Console.WriteLine("Data folder: " + data);
+
+        EngineHost.Reset(data);
+        Game.Register();
+        Guard(() => { SceneManager.LoadScene(0); EngineHost.Step(); });
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] p = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (p.Length > 0 && !p[0].StartsWith("#"))
+                Guard(() => Execute(p));
+        }
+    }
+
+    private static void Guard(Action action)
+    {
+        try { action(); }
+        catch (Exception e)
+        {
+            while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            Console.WriteLine("Error: " + e.GetType().Name + ": " + e.Message);
+        }
+    }
+
+    private static void Execute(string[] p)
+    {
+        string Arg(int i) => i < p.Length ? p[i] : throw new ArgumentException("missing argument for " + p[0]);
+        switch (p[0])
+        {
+            case "wait": EngineHost.Run(float.Parse(Arg(1), CultureInfo.InvariantCulture)); break;
+            case "tap": EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f)); EngineHost.Step(); break;
+            case "call": Call(Arg(1), Arg(2), p.Skip(3).ToArray()); break;
+            case "press":
+                Button button = Find<Button>(Arg(1));
+                if (!button.interactable) throw new InvalidOperationException(p[1] + " is not interactable");
+                button.onClick.Invoke();
+                break;
+            case "set":
+                Selectable control = Find<Selectable>(Arg(1));
+                if (control is Slider slider) slider.value = float.Parse(Arg(2), CultureInfo.InvariantCulture);
+                else if (control is Toggle toggle) toggle.isOn = bool.Parse(Arg(2));
+                else throw new ArgumentException(p[1] + " is no Slider or Toggle");
+                break;
+            case "background": EngineHost.SetApplicationPause(true); break;
+            case "foreground": EngineHost.SetApplicationPause(false); break;
+            case "show": Show(); break;
+            default: Console.WriteLine("Error: unknown command " + p[0]); break;
+        }
+    }
+
+    private static bool Active(Component c) =>
+        c != null && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
+
+    private static IEnumerable<Component> Components() =>
+        EngineHost.SceneObjects.Where(o => o.transform.parent == null).ToList()
+            .SelectMany(o => o.GetComponentsInChildren<Component>(true)).Where(Active);
+
+    private static bool IsUnder(Transform t, Transform root)
+    {
+        for (; t != null; t = t.parent)
+            if (t == root) return true;
+        return false;
+    }
+
+    /// <summary>
+    /// The active object of that name carrying T, on the top window or outside every window: the
+    /// windows below the top one are covered by it.
+    /// </summary>
+    private static T Find<T>(string name) where T : Component
+    {
+        List<T> found = Components().OfType<T>().Where(c => c.gameObject.name == name).ToList();
+        if (found.Count == 0) throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
+        List<Window> windows = OpenWindows();
+        T match = found.FirstOrDefault(c => windows.Count > 0 && IsUnder(c.transform, windows[0].transform))
+            ?? found.FirstOrDefault(c => !windows.Any(w => IsUnder(c.transform, w.transform)));
+        return match ?? throw new ArgumentException(name + " is covered by " + windows[0].gameObject.name);
+    }
+
+    /// <summary>
+    /// What a persistent call or an animation event does: a method of the first active component of
+    /// that type, the arguments converted to its parameter types; a returned routine is started.
+    /// </summary>
+    private static void Call(string typeName, string methodName, string[] args)
+    {
+        Component target = Components().FirstOrDefault(c => c.GetType().Name == typeName)
+            ?? throw new ArgumentException("no active component " + typeName);
+        MethodInfo method = null;
+        for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
+            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+        if (method == null) throw new ArgumentException("no method " + typeName + "." + methodName + " with " + args.Length + " argument(s)");
+        object[] values = method.GetParameters().Select((info, i) => info.ParameterType.IsEnum
+            ? Enum.Parse(info.ParameterType, args[i], true)
+            : Convert.ChangeType(args[i], info.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        if (method.Invoke(target, values) is IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
+    }
+
+    /// <summary>
+    /// The scene's UIManager's open windows (a private list, last on top), top first.
+    /// </summary>
+    private static List<Window> OpenWindows()
+    {
+        UIManager manager = EngineHost.SceneObjects.Select(o => o.GetComponent<UIManager>()).FirstOrDefault(m => m != null);
+        var list = manager == null ? null : (List<Window>)typeof(UIManager)
+            .GetField("_openedWindows", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+        return list == null ? new List<Window>() : Enumerable.Reverse(list).ToList();
+    }
+
+    private static void Show()
+    {
+        Console.WriteLine("Scene: " + SceneManager.GetActiveScene().name);
+        foreach (Window window in OpenWindows())
+        {
+            Console.WriteLine("Window: " + window.gameObject.name);
+            foreach (Text text in window.GetComponentsInChildren<Text>(false))
+                if (Active(text) && !string.IsNullOrEmpty(text.text))
+                    Console.WriteLine("  " + text.gameObject.name + ": " + text.text.Replace("\n", " | "));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace QuavaRa.LevelCreator
+{
+    public enum BrushCategory
+    {
+        Characters,
+        Misc,
+        Platforms,
+        Obstacles,
+        Collectables
+    }
+}
