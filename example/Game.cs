@@ -107,8 +107,10 @@ public static class Game
     {
         PluginsManager plugins = root.AddComponent<PluginsManager>();
         var remote = Set(new RemoteData(), "_watchVideoReward", 25);
-        Set(remote, ("_delayBetweenRewardedVideo", 300), ("_skipLevelPrice", 50), ("_shareReplayReward", 30), ("_deathsToAngerManagment", 10), ("_deathsToInterstitial", 6));
-        Set(plugins, ("_remoteData", remote), ("_inAppItems", InAppItems), ("_supportEmail", "support@quavara.example"), ("_freeGameLink", "https://quavara.example/free-game"));
+        Set(remote, ("_delayBetweenRewardedVideo", 300), ("_skipLevelPrice", 50), ("_shareReplayReward", 30),
+            ("_deathsToAngerManagment", 10), ("_deathsToInterstitial", 6));
+        Set(plugins, ("_remoteData", remote), ("_inAppItems", InAppItems),
+            ("_supportEmail", "support@quavara.example"), ("_freeGameLink", "https://quavara.example/free-game"));
     }
 
     /// <summary>
@@ -117,7 +119,9 @@ public static class Game
     private static void AudioManagerPrefab(GameObject root)
     {
         AudioManager audio = root.AddComponent<AudioManager>();
-        Set(audio, ("_menuMusic", Asset<AudioClip>("MenuMusic")), ("_forestMusic", Asset<AudioClip>("ForestMusic")), ("_castleMusic", Asset<AudioClip>("CastleMusic")), ("_caveMusic", Asset<AudioClip>("CaveMusic")), ("_characterSound", Asset<AudioClip>("CharacterRun")));
+        Set(audio, ("_menuMusic", Asset<AudioClip>("MenuMusic")), ("_forestMusic", Asset<AudioClip>("ForestMusic")),
+            ("_castleMusic", Asset<AudioClip>("CastleMusic")), ("_caveMusic", Asset<AudioClip>("CaveMusic")),
+            ("_characterSound", Asset<AudioClip>("CharacterRun")));
         string[] sounds =
         {
             "ButtonClicked", "LockedClicked", "PageChanged", "BagOfCoinsClicked", "BooksClicked", "CardsDeckClicked",

@@ -32,12 +32,18 @@ public static class MenuScene
 
         // The lab: idle animations and the clickable props.
         GameObject m = main.gameObject;
-        Set(main, ("_levelSelect", levels), ("_tanksAnimator", Anim(Obj("Tanks", m), Clip(null, 2f), Clip("LeftTank", 1.5f), Clip("RightTank", 1.5f))), ("_coinsAnimator", Anim(Obj("Coins", m), Clip(null, 2f), Clip("Shine", 1f))), ("_animationsIntervalMin", 4f), ("_animationsIntervalMax", 8f));
+        Set(main, ("_levelSelect", levels),
+            ("_tanksAnimator", Anim(Obj("Tanks", m), Clip(null, 2f), Clip("LeftTank", 1.5f), Clip("RightTank", 1.5f))),
+            ("_coinsAnimator", Anim(Obj("Coins", m), Clip(null, 2f), Clip("Shine", 1f))),
+            ("_animationsIntervalMin", 4f), ("_animationsIntervalMax", 8f));
         GameObject device = Obj("PortalDevice", m);
         Anim(device, Clip(null, 2f), Clip("Work", 2f, "OnAnimationStarted").At(0.5f, "OnPortalDeviceRotate").At(1f, "OnPortalDeviceOpen").At(1.8f, "OnPortalDeviceClose"));
         PortalDevice portalDevice = device.AddComponent<PortalDevice>();
-        Set(portalDevice, ("_itemIcons", new List<Sprite> { Asset<Sprite>("ItemBook"), Asset<Sprite>("ItemSkull"), Asset<Sprite>("ItemStone") }), ("_stoneIndex", 2));
-        Set(main, ("_portalDevice", portalDevice), ("_portalAnimationIntervalMin", 6f), ("_portalAnimationIntervalMax", 10f));
+        Set(portalDevice,
+            ("_itemIcons", new List<Sprite> { Asset<Sprite>("ItemBook"), Asset<Sprite>("ItemSkull"), Asset<Sprite>("ItemStone") }),
+            ("_stoneIndex", 2));
+        Set(main, ("_portalDevice", portalDevice), ("_portalAnimationIntervalMin", 6f),
+            ("_portalAnimationIntervalMax", 10f));
         Anim(Obj("Oxygen", m), Clip(null, 6f, "OnOxygenAnimationStarted")).gameObject.AddComponent<Oxygen>();
         Btns(m, ("Play", main.OnPlayButtonClicked), ("Portal", main.OnPortalItemClicked), ("Characters", main.OnCharacterSelectButtonClicked),
             ("Settings", main.OnSettingsButtonClicked), ("Shop", main.OnShopButtonClicked), ("FreeGame", main.OnCrossPromoButtonClicked),
@@ -73,18 +79,23 @@ public static class MenuScene
             go.AddComponent<Button>();
             CharacterItem item = go.AddComponent<CharacterItem>();
             GameObject lockObject = Obj("Lock", go);
-            Set(item, ("_price", CharacterPrices[(int)character]), ("_lock", lockObject), ("_priceLabel", Label(go.name + "Price", lockObject)));
+            Set(item, ("_price", CharacterPrices[(int)character]), ("_lock", lockObject),
+                ("_priceLabel", Label(go.name + "Price", lockObject)));
             characterItems.Add(Set(item, "_animator", Anim(Obj("Body", go), Clip(null, 1f))));
         }
-        Set(characters, ("_horizontalScrollSnap", characterSnap), ("_characters", characterItems), ("_selectButton", UIBtn<UIButton>("Select", c, characters.OnSelectButtonClicked)), ("_freeCoinsButton", Golden("FreeCoins", c, characters.OnRewardedVideoButtonClicked)));
-        Wallet(characters);
+        Set(characters, ("_horizontalScrollSnap", characterSnap), ("_characters", characterItems),
+            ("_selectButton", UIBtn<UIButton>("Select", c, characters.OnSelectButtonClicked)),
+            ("_freeCoinsButton", Golden("FreeCoins", c, characters.OnRewardedVideoButtonClicked)));
         Btn("Back", c, characters.OnBackButtonClicked);
 
         // The sliders, the record toggle and the rows below it.
         GameObject s = settings.gameObject;
         Set(settings, ("_musicSlider", Add<Slider>("Music", s)), ("_soundSlider", Add<Slider>("Sound", s)));
         GameObject record = Obj("Record", s);
-        Set(settings, ("_recButton", Add<RecButton>("Rec", record)), ("_recordElement", Row(record, 0f)), ("_emailSupportElement", Row(Btn("Support", s, settings.OnEmailSupportButtonClicked).gameObject, -100f)), ("_privacyPolicyElement", Row(Btn("Privacy", s, settings.OnPrivacyPolicyButtonClicked).gameObject, -200f)), ("_versionLabel", Label("Version", s)));
+        Set(settings, ("_recButton", Add<RecButton>("Rec", record)), ("_recordElement", Row(record, 0f)),
+            ("_emailSupportElement", Row(Btn("Support", s, settings.OnEmailSupportButtonClicked).gameObject, -100f)),
+            ("_privacyPolicyElement", Row(Btn("Privacy", s, settings.OnPrivacyPolicyButtonClicked).gameObject, -200f)),
+            ("_versionLabel", Label("Version", s)));
         Btns(s, ("Facebook", settings.OnFacebookButtonClicked), ("Twitter", settings.OnTwitterButtonClicked),
             ("Rate", settings.OnRateButtonClicked), ("Back", settings.OnBackButtonClicked));
 
@@ -125,7 +136,9 @@ public static class MenuScene
         go.AddComponent<Button>();
         GridItem item = go.AddComponent<GridItem>();
         GameObject stats = Obj("Stats", go);
-        Set(item, ("_elements", stats), ("_indexLabel", Label(name + "Number", go)), ("_deathLabel", Label(name + "Deaths", stats)), ("_coinsLabel", Label(name + "Coins", stats)), ("_lock", Obj("Lock", go)), ("_pressedColorNormal", Color.white));
+        Set(item, ("_elements", stats), ("_indexLabel", Label(name + "Number", go)),
+            ("_deathLabel", Label(name + "Deaths", stats)), ("_coinsLabel", Label(name + "Coins", stats)),
+            ("_lock", Obj("Lock", go)), ("_pressedColorNormal", Color.white));
         return Set(item, "_pressedColorLocked", new Color(1f, 0.3f, 0.3f));
     }
 
@@ -148,12 +161,6 @@ public static class MenuScene
         return button;
     }
 
-    public static void Wallet(Component window)
-    {
-        CoinsFrame frame = Add<CoinsFrame>("Wallet", window.gameObject);
-        Set(window, "_coinsFrame", Set(frame, "_coinsLabel", Label("WalletCoins", frame.gameObject)));
-    }
-
     public static void Shop(GameObject canvas)
     {
         Shop shop = Win<Shop>(canvas, true);
@@ -168,7 +175,6 @@ public static class MenuScene
             items.Add(Set(item, "_priceLabel", Label(go.name + "Price", go)));
         }
         Set(shop, "_items", items);
-        Wallet(shop);
         Btns(s, ("Restore", shop.OnRestorePurchasesButtonClicked), ("Back", shop.OnBackButtonClicked));
     }
 
@@ -176,6 +182,9 @@ public static class MenuScene
     {
         CoinsPopup popup = Win<CoinsPopup>(canvas, true);
         GameObject p = popup.gameObject;
-        Set(popup, ("_titleLabel", Label("PopupTitle", p)), ("_bodyLabel", Label("PopupBody", p)), ("_okButton", Row(Btn("Ok", p, popup.OnOkButtonClicked).gameObject, -100f)), ("_cancelButton", Row(Btn("Cancel", p, popup.OnCancelButtonClicked).gameObject, -100f)), ("_buttonIndent", 120f));
+        Set(popup, ("_titleLabel", Label("PopupTitle", p)), ("_bodyLabel", Label("PopupBody", p)),
+            ("_okButton", Row(Btn("Ok", p, popup.OnOkButtonClicked).gameObject, -100f)),
+            ("_cancelButton", Row(Btn("Cancel", p, popup.OnCancelButtonClicked).gameObject, -100f)),
+            ("_buttonIndent", 120f));
     }
 }

@@ -37,6 +37,7 @@ public static class Program
             if (p.Length > 0 && !p[0].StartsWith("#"))
                 Guard(() => Execute(p));
         }
+        EngineHost.Quit();
     }
 
     private static void Guard(Action action)

@@ -58,7 +58,8 @@ public static class WorldScene
         var parts = new List<Transform>();
         for (int i = 1; i <= 3; i++) parts.Add(Add<SpriteRenderer>("Part" + i, background.gameObject).transform);
         Set(background, "_parts", parts);
-        Set(parallax, ("_referencePixelPerUnit", 100f), ("_partSizeInPixels", new Vector2(1024f, 768f)), ("_cameraToFollow", follow), ("_background", background), ("_speed", 0.5f));
+        Set(parallax, ("_referencePixelPerUnit", 100f), ("_partSizeInPixels", new Vector2(1024f, 768f)),
+            ("_cameraToFollow", follow), ("_background", background), ("_speed", 0.5f));
 
         GameObject playerObject = Obj("Player");
         playerObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
@@ -70,7 +71,11 @@ public static class WorldScene
         GameObject zone = Obj("DeathZone");
         zone.AddComponent<BoxCollider2D>().isTrigger = true;
 
-        Set(engine, ("_camera", follow), ("_deathZone", Set(zone.AddComponent<DeathZoneController>(), "_camera", follow)), ("_platformSprites", new List<Sprite> { Asset<Sprite>("PlatformGround"), Asset<Sprite>("PlatformStone") }), ("_player", player), ("_portal", Element<Portal>(Obj("Portal"), true, 1f)), ("_objectGenerator", generator));
+        Set(engine, ("_camera", follow),
+            ("_deathZone", Set(zone.AddComponent<DeathZoneController>(), "_camera", follow)),
+            ("_platformSprites", new List<Sprite> { Asset<Sprite>("PlatformGround"), Asset<Sprite>("PlatformStone") }),
+            ("_player", player), ("_portal", Element<Portal>(Obj("Portal"), true, 1f)),
+            ("_objectGenerator", generator));
 
         Windows();
     }
@@ -95,25 +100,30 @@ public static class WorldScene
         GameObject canvas = Canvas();
 
         HUDMenu hud = Win<HUDMenu>(canvas, false);
-        Set(hud, ("_levelTitleLabel", Label("LevelTitle", hud.gameObject)), ("_deathLabel", Label("Deaths", hud.gameObject)), ("_coinsLabel", Label("Coins", hud.gameObject)), ("_pauseButton", Btn("Pause", hud.gameObject, hud.OnPauseButtonClicked)));
+        Set(hud, ("_levelTitleLabel", Label("LevelTitle", hud.gameObject)),
+            ("_deathLabel", Label("Deaths", hud.gameObject)), ("_coinsLabel", Label("Coins", hud.gameObject)),
+            ("_pauseButton", Btn("Pause", hud.gameObject, hud.OnPauseButtonClicked)));
 
         PauseMenu pause = Win<PauseMenu>(canvas, true);
         Btns(pause.gameObject, ("Resume", pause.OnResumeButtonClicked), ("Restart", pause.OnRestartButtonClicked), ("Menu", pause.OnMenuButtonClicked));
         Set(pause, "_skipLevelButton", Skip(pause.gameObject, pause.OnSkipLevelButtonClicked));
-        Wallet(pause);
 
         // The results popup over the HUD: the monster appears, then the rows one by one.
         CompleteMenu complete = Win<CompleteMenu>(canvas, true);
         GameObject c = complete.gameObject;
         GameObject monster = Obj("ScrollMonster", c);
         Anim(monster, Clip(null, 2f), Clip("Appear", 1f).At(1f, "OnAppearAnimationFinished"), Clip("Point", 1f), Clip("Idle", 0.5f));
-        Set(complete, ("_scrollMonster", monster.AddComponent<ScrollMonster>()), ("_monsterAppearDelay", 0.5f), ("_scrollMonsterPointIntervalMin", 3f), ("_scrollMonsterPointIntervalMax", 6f), ("_textRowsAppearDelay", 0.3f), ("_title", Label("Title", c)), ("_reward", Row(c, "Reward", null)), ("_death", Row(c, "Deaths", null)), ("_bonus", Row(c, "Bonus", null)), ("_result", Row(c, "Total", null)), ("_tip", Row(c, "Tip", complete.OnTipLocalizeCallback)), ("_doubleCoinsButton", Golden("DoubleCoins", c, complete.OnDoubleCoinsClicked)));
+        Set(complete, ("_scrollMonster", monster.AddComponent<ScrollMonster>()), ("_monsterAppearDelay", 0.5f),
+            ("_scrollMonsterPointIntervalMin", 3f), ("_scrollMonsterPointIntervalMax", 6f),
+            ("_textRowsAppearDelay", 0.3f), ("_title", Label("Title", c)), ("_reward", Row(c, "Reward", null)),
+            ("_death", Row(c, "Deaths", null)), ("_bonus", Row(c, "Bonus", null)), ("_result", Row(c, "Total", null)),
+            ("_tip", Row(c, "Tip", complete.OnTipLocalizeCallback)),
+            ("_doubleCoinsButton", Golden("DoubleCoins", c, complete.OnDoubleCoinsClicked)));
         Button share = Btn("VideoShare", c, complete.OnVideoShareButtonClicked);
         GameObject reward = Obj("Reward", share.gameObject);
         VideoShareButton video = Set(share.gameObject.AddComponent<VideoShareButton>(), "_button", share);
         Set(video, ("_reward", reward), ("_valueLabel", Label("ShareReward", reward)));
         Set(complete, "_videoShareButton", Set(video, "_animationInterval", 0.5f));
-        Wallet(complete);
         Btns(c, ("Share", complete.OnShareButtonClicked), ("Restart", complete.OnRestartButtonClicked),
             ("Menu", complete.OnMenuButtonClicked), ("Next", complete.OnNextButtonClicked));
 

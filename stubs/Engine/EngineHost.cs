@@ -65,6 +65,9 @@ public static class EngineHost
                     if (c is Behaviour b && b._awoken && !b._destroyed) Engine.Call(b, "OnApplicationPause", paused);
     }
 
+    /// <summary>The application quits normally: the engine writes PlayerPrefs to disk.</summary>
+    public static void Quit() => PlayerPrefs.Save();
+
     /// <summary>Every live scene object, inactive and kept-across-loads ones included; prefabs are not.</summary>
     public static IEnumerable<GameObject> SceneObjects => Engine.Scene.FindAll(go => !go._destroyed);
 }
