@@ -26,10 +26,10 @@ public static class Game
         MaxLevels = Worlds.Max(w => ResourcesUtility.LoadPredefinedSaveData(w).Levels.Count);
         InAppItems = new List<InAppData>
         {
-            InApp("com.quavara.portal.coins500", ProductType.Consumable, 500, "Handful of Coins", 0.99m),
-            InApp("com.quavara.portal.coins1500", ProductType.Consumable, 1500, "Bag of Coins", 1.99m),
-            InApp("com.quavara.portal.coins5000", ProductType.Consumable, 5000, "Chest of Coins", 4.99m),
-            InApp("com.quavara.portal.unlockall", ProductType.NonConsumable, (int)InAppData.NonConsumableType.AllCharactersUnlocked, "Unlock All Characters", 2.99m),
+            InApp("coins500", ProductType.Consumable, 500, "Handful of Coins", 0.99m),
+            InApp("coins1500", ProductType.Consumable, 1500, "Bag of Coins", 1.99m),
+            InApp("coins5000", ProductType.Consumable, 5000, "Chest of Coins", 4.99m),
+            InApp("unlockall", ProductType.NonConsumable, (int)InAppData.NonConsumableType.AllCharactersUnlocked, "Unlock All Characters", 2.99m),
         };
 
         EngineHost.SetBuildList(Enum.GetNames(typeof(GameScenes)));
@@ -110,7 +110,7 @@ public static class Game
         Set(remote, ("_delayBetweenRewardedVideo", 300), ("_skipLevelPrice", 50), ("_shareReplayReward", 30),
             ("_deathsToAngerManagment", 10), ("_deathsToInterstitial", 6));
         Set(plugins, ("_remoteData", remote), ("_inAppItems", InAppItems),
-            ("_supportEmail", "support@quavara.example"), ("_freeGameLink", "https://quavara.example/free-game"));
+            ("_supportEmail", "support@example.com"), ("_freeGameLink", "https://example.com/free-game"));
     }
 
     /// <summary>

@@ -20,9 +20,9 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        string data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("QUAVARA_DATA");
+        string data = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_DATA");
         if (string.IsNullOrEmpty(data))
-            data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "QuavaRa");
+            data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Platformer");
         Directory.CreateDirectory(data);
         Console.WriteLine("Data folder: " + data);
 

@@ -124,7 +124,7 @@ public static class Application
 
     public static string persistentDataPath
     {
-        get => _persistentDataPath ?? (persistentDataPath = Path.Combine(Path.GetTempPath(), "QuavaRa"));
+        get => _persistentDataPath ?? (persistentDataPath = Path.Combine(Path.GetTempPath(), "Platformer"));
         internal set => _persistentDataPath = Directory.CreateDirectory(value).FullName;
     }
 
