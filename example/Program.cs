@@ -50,7 +50,7 @@ public static class Program
         }
     }
 
-    private static void Execute(string[] p)
+    public static void Execute(params string[] p)
     {
         string Arg(int i) => i < p.Length ? p[i] : throw new ArgumentException("missing argument for " + p[0]);
         switch (p[0])
