@@ -27,14 +27,14 @@ namespace QuavaRa
         [SerializeField]
         private string          _freeGameLink;
 
-                                private AdService       _ads;
-                                private ReplayRecorder  _recorder;
-                                private StoreStandIn    _storeController;
-                                private bool            _isInitialized;
-                                private bool            _isFirstLaunch;
-                                private bool            _isCooldownRunning;
-                                private float           _cooldownEnd;
-                                private Coroutine       _cooldownRoutine;
+        private AdService       _ads;
+        private ReplayRecorder  _recorder;
+        private StoreStandIn    _storeController;
+        private bool            _isInitialized;
+        private bool            _isFirstLaunch;
+        private bool            _isCooldownRunning;
+        private float           _cooldownEnd;
+        private Coroutine       _cooldownRoutine;
 
         #endregion
 
