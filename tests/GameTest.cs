@@ -22,7 +22,7 @@ namespace Game.Tests
     /// </summary>
     public abstract class GameTest : IDisposable
     {
-        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "quavara-tests", Guid.NewGuid().ToString("N"));
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "platformer-tests", Guid.NewGuid().ToString("N"));
         protected readonly StringWriter Out = new StringWriter();
         private readonly TextWriter _console = Console.Out;
 
