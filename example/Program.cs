@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -7,8 +6,10 @@ using System.Linq;
 using System.Reflection;
 using QuavaRa.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 
 namespace Example;
 
@@ -57,11 +58,29 @@ public static class Program
         {
             case "wait": EngineHost.Run(float.Parse(Arg(1), CultureInfo.InvariantCulture)); break;
             case "tap": EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f)); EngineHost.Step(); break;
-            case "call": Call(Arg(1), Arg(2), p.Skip(3).ToArray()); break;
+            case "swipe":
+                Window top = OpenWindows().FirstOrDefault() ?? throw new InvalidOperationException("no open window");
+                HorizontalScrollSnap snap = top.GetComponentsInChildren<HorizontalScrollSnap>().FirstOrDefault()
+                    ?? throw new InvalidOperationException(top.gameObject.name + " has no pages");
+                snap.ChangeScreen(int.Parse(Arg(1), CultureInfo.InvariantCulture), true);
+                break;
+            case "deeplink":
+                GameObject receiver = EngineHost.SceneObjects.FirstOrDefault(o => o.transform.parent == null && o.name == "GameManager")
+                    ?? throw new InvalidOperationException("no GameManager object");
+                receiver.SendMessage("MakeDeeplinkAction", Arg(1));
+                break;
             case "press":
-                Button button = Find<Button>(Arg(1));
-                if (!button.interactable) throw new InvalidOperationException(p[1] + " is not interactable");
-                button.onClick.Invoke();
+                Component target = Find<Component>(Arg(1), c => c is Button || c is IPointerClickHandler);
+                if (target is Button button)
+                {
+                    if (!button.interactable) throw new InvalidOperationException(p[1] + " is not interactable");
+                    button.onClick.Invoke();
+                    break;
+                }
+                var pointer = new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
+                if (target is IPointerDownHandler down) down.OnPointerDown(pointer);
+                if (target is IPointerUpHandler up) up.OnPointerUp(pointer);
+                ((IPointerClickHandler)target).OnPointerClick(pointer);
                 break;
             case "set":
                 Selectable control = Find<Selectable>(Arg(1));
@@ -94,33 +113,14 @@ public static class Program
     /// The active object of that name carrying T, on the top window or outside every window: the
     /// windows below the top one are covered by it.
     /// </summary>
-    private static T Find<T>(string name) where T : Component
+    private static T Find<T>(string name, Func<T, bool> accepts = null) where T : Component
     {
-        List<T> found = Components().OfType<T>().Where(c => c.gameObject.name == name).ToList();
+        List<T> found = Components().OfType<T>().Where(c => c.gameObject.name == name && (accepts == null || accepts(c))).ToList();
         if (found.Count == 0) throw new ArgumentException("no active " + typeof(T).Name + " named " + name);
         List<Window> windows = OpenWindows();
         T match = found.FirstOrDefault(c => windows.Count > 0 && IsUnder(c.transform, windows[0].transform))
             ?? found.FirstOrDefault(c => !windows.Any(w => IsUnder(c.transform, w.transform)));
         return match ?? throw new ArgumentException(name + " is covered by " + windows[0].gameObject.name);
-    }
-
-    /// <summary>
-    /// What a persistent call or an animation event does: a method of the first active component of
-    /// that type, the arguments converted to its parameter types; a returned routine is started.
-    /// </summary>
-    private static void Call(string typeName, string methodName, string[] args)
-    {
-        Component target = Components().FirstOrDefault(c => c.GetType().Name == typeName)
-            ?? throw new ArgumentException("no active component " + typeName);
-        MethodInfo method = null;
-        for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
-            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
-        if (method == null) throw new ArgumentException("no method " + typeName + "." + methodName + " with " + args.Length + " argument(s)");
-        object[] values = method.GetParameters().Select((info, i) => info.ParameterType.IsEnum
-            ? Enum.Parse(info.ParameterType, args[i], true)
-            : Convert.ChangeType(args[i], info.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-        if (method.Invoke(target, values) is IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
     }
 
     /// <summary>

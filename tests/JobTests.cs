@@ -32,6 +32,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MainMenuPortal_TakesTheStoneWhileItsAchievementIsLocked_ElsePlays()
+        {
+            PortalDevice device = UnityEngine.Object.FindObjectOfType<PortalDevice>();
+            Image icon = device.GetComponentsInChildren<Image>(true).First(i => i.gameObject.name == "icon");
+            void Show(bool stone) { do device.OnAnimationStarted(); while ((icon.sprite.name == "ItemStone") != stone); }
+
+            Show(stone: false);
+            Cmd("press Portal");
+            Assert.IsType<WorldSelect>(Top);
+            Cmd("press Back");
+            Show(stone: true);
+            Cmd("press Portal");
+            Assert.IsType<MainMenu>(Top);
+            Assert.True(GM.IsAchievementUnlocked("Stone"));
+            Cmd("press Portal");
+            Assert.IsType<WorldSelect>(Top);
+        }
+
+        [Fact]
         public void WorldAndLevelSelect_LockedOnesRefuse_OpenLevelLoads()
         {
             Cmd("press Play");
@@ -120,6 +139,10 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.False(player.IsRunning);
             Assert.Equal("50", Label(Win<PauseMenu>(), "SkipPrice"));
+            Cmd("press coinsFrame");
+            Assert.IsType<Shop>(Top);
+            Cmd("press Back");
+            Assert.IsType<PauseMenu>(Top);
             Cmd("press Resume");
             Run(0.1f);
             Assert.IsType<HUDMenu>(Top);
@@ -241,7 +264,7 @@ namespace Game.Tests
             Cmd("press Level1");
             EngineHost.Step();
             Assert.Equal("Loading", Scene);
-            Cmd("call GameManager MakeDeeplinkAction shop");
+            Cmd("deeplink shop");
             Run(0.5f);
             Assert.Equal("Loading", Scene);
             Assert.True(RunUntil(() => Scene == "Forest" && Top is Shop, 10f));
