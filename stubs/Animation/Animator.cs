@@ -36,7 +36,6 @@ namespace UnityEngine
     /// </summary>
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
         private RuntimeAnimatorController _controller;
         private AnimationClip _clip;
         private float _time;
@@ -51,8 +50,6 @@ namespace UnityEngine
 
         /// <summary>Plays this trigger's clip once; a trigger with no clip does nothing.</summary>
         public void SetTrigger(string name) { Play(name); }
-
-        public void SetBool(string name, bool value) { _bools[name] = value; }
 
         private bool Play(string trigger)
         {

@@ -10,23 +10,19 @@ public sealed class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 public sealed class HeaderAttribute : Attribute
 {
-    public HeaderAttribute(string header) { this.header = header; }
-    public string header { get; }
+    public HeaderAttribute(string header) { }
 }
 
 [AttributeUsage(AttributeTargets.Field)]
 public sealed class TooltipAttribute : Attribute
 {
-    public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    public string tooltip { get; }
+    public TooltipAttribute(string tooltip) { }
 }
 
 [AttributeUsage(AttributeTargets.Field)]
 public sealed class RangeAttribute : Attribute
 {
-    public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    public float min { get; }
-    public float max { get; }
+    public RangeAttribute(float min, float max) { }
 }
 
 /// <summary>AddComponent adds these types first when the object lacks them.</summary>

@@ -12,10 +12,7 @@ public class Component : Object
     public GameObject gameObject => _gameObject;
     public Transform transform => _gameObject.transform;
     public T GetComponent<T>() => _gameObject.GetComponent<T>();
-    public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-    public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-    public void SendMessage(string methodName, object value = null) => _gameObject.SendMessage(methodName, value);
 }
 
 public class Behaviour : Component
@@ -54,7 +51,6 @@ public class MonoBehaviour : Behaviour
     }
 
     public void StopCoroutine(Coroutine routine) => routine?.Stop();
-    public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, c => c._routine == routine);
     public void StopCoroutine(string methodName) => Engine.StopRoutines(this, c => c._methodName == methodName);
     public void StopAllCoroutines() => Engine.StopRoutines(this, c => true);
 }

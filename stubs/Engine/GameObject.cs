@@ -11,8 +11,6 @@ public sealed class GameObject : Object
     internal bool _dontDestroy;
     internal bool _isPrefab;
 
-    public GameObject() : this("New Game Object") { }
-
     /// <summary>typeof(RectTransform) among the types makes the transform a RectTransform.</summary>
     public GameObject(string name, params Type[] components)
     {

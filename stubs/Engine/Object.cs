@@ -15,8 +15,6 @@ public class Object
         set { if (this is Component c && (object)c._gameObject != null) c._gameObject._name = value; else _name = value; }
     }
 
-    public static Object Instantiate(Object original) => Instantiate<Object>(original);
-
     /// <summary>Copies an object tree into the active scene; for a component, returns the copy's counterpart.</summary>
     public static T Instantiate<T>(T original) where T : Object
     {
@@ -55,8 +53,6 @@ public class Object
         return null;
     }
 
-    public static T[] FindObjectsOfType<T>() where T : Object => new List<T>(Engine.FindAll<T>()).ToArray();
-
     public static bool operator ==(Object a, Object b)
     {
         bool aNull = (object)a == null || a._destroyed, bNull = (object)b == null || b._destroyed;
@@ -64,7 +60,6 @@ public class Object
     }
 
     public static bool operator !=(Object a, Object b) => !(a == b);
-    public static implicit operator bool(Object exists) => exists != null;
     public override bool Equals(object other) => other is Object o ? this == o : other == null && this == null;
     public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
     public override string ToString() => name + " (" + GetType().Name + ")";

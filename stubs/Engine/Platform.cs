@@ -13,8 +13,6 @@ public static class Time
 
     public static float deltaTime { get; private set; }
     public static float unscaledDeltaTime { get; private set; }
-    public static float time => (float)_time;
-    public static float unscaledTime => (float)_unscaledTime;
     public static float realtimeSinceStartup => (float)_unscaledTime;
     public static int frameCount { get; private set; }
     public static float timeScale { get; set; } = 1f;
@@ -105,7 +103,6 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) => Values[key] = value;
     public static void SetFloat(string key, float value) => Values[key] = value;
     public static void SetString(string key, string value) => Values[key] = value;
-    public static bool HasKey(string key) => Values.ContainsKey(key);
 
     public static void Save()
     {
@@ -145,7 +142,7 @@ public static class SystemInfo
     public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
 }
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+public enum TouchPhase { Began }
 
 public struct Touch
 {
@@ -188,7 +185,6 @@ public static class Input
 
 public static class Debug
 {
-    public static void Log(object message) => Console.WriteLine(message);
     public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
     public static void LogError(object message) => Console.WriteLine("Error: " + message);
 }

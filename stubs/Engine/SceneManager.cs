@@ -21,7 +21,6 @@ public static class SceneManager
 
     public static Scene GetActiveScene() => _active;
     public static void LoadScene(string sceneName) => LoadScene(BuildList.IndexOf(sceneName));
-    public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(BuildList.IndexOf(sceneName));
 
     public static void LoadScene(int sceneBuildIndex)
     {

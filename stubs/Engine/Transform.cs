@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine's Transform and RectTransform (UnityEngine), written for this project's calls only.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine;
 
 /// <summary>Positions only add up: world position = parent's world position + local position.</summary>
-public class Transform : Component, IEnumerable
+public class Transform : Component
 {
     internal Transform _parent;
     internal readonly List<Transform> _children = new List<Transform>();
@@ -14,8 +13,6 @@ public class Transform : Component, IEnumerable
     public Vector3 localScale { get; set; } = Vector3.one;
     public Quaternion rotation { get; set; } = Quaternion.identity;
     public int childCount => _children.Count;
-    public Transform GetChild(int index) => _children[index];
-    public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
     public Vector3 position
     {

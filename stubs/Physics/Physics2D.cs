@@ -1,41 +1,9 @@
-// Stand-in for the Unity engine's 2D physics (UnityEngine: Collider2D, BoxCollider2D, Physics2D, RaycastHit2D, LayerMask), axis-aligned boxes only, written for this project's calls only.
+// Stand-in for the Unity engine's 2D physics (UnityEngine: Collider2D, BoxCollider2D, Physics2D, RaycastHit2D), axis-aligned boxes only, written for this project's calls only.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Layer 0 is "Default"; another layer name gets the next free layer (from 8) when first used.</summary>
-    public struct LayerMask
-    {
-        private static readonly string[] _names = new string[32];
-
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            if (layerName == "Default") return 0;
-            int index = Array.IndexOf(_names, layerName);
-            if (index < 0 && (index = Array.IndexOf(_names, null, 8)) >= 0) _names[index] = layerName;
-            return index;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string layerName in layerNames)
-            {
-                int layer = NameToLayer(layerName);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
-        }
-    }
-
     public abstract class Collider2D : Behaviour
     {
         private static readonly List<Collider2D> _enabled = new List<Collider2D>();
@@ -88,8 +56,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -101,7 +67,7 @@ namespace UnityEngine
 
         /// <summary>
         /// True by default, as in the engine: a ray that starts inside a box (or on its edge, not entering it)
-        /// hits that box at distance 0, with the normal against the ray. False skips such boxes.
+        /// hits that box at distance 0. False skips such boxes.
         /// </summary>
         public static bool queriesStartInColliders { get; set; } = true;
 
@@ -122,13 +88,10 @@ namespace UnityEngine
                 if (!Slab(origin.x, dx, box.min.x, box.max.x, out enterX, out exitX) || !Slab(origin.y, dy, box.min.y, box.max.y, out enterY, out exitY)) continue;
                 float enter = Math.Max(enterX, enterY), exit = Math.Min(exitX, exitY);
                 if (enter > exit || exit < 0f || (enter < 0f && !queriesStartInColliders)) continue;
-                Vector2 normal = enter < 0f ? new Vector2(-dx, -dy)
-                    : enterX >= enterY ? new Vector2(-Math.Sign(dx), 0f) : new Vector2(0f, -Math.Sign(dy));
                 enter = Math.Max(enter, 0f);
                 if (enter <= distance && (best.collider == null || enter < best.distance))
                 {
-                    best = new RaycastHit2D { collider = collider, distance = enter, normal = normal,
-                        point = new Vector2(origin.x + dx * enter, origin.y + dy * enter) };
+                    best = new RaycastHit2D { collider = collider, distance = enter };
                 }
             }
             return best;

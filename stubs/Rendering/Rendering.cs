@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { }
 
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGBFloat = 11 }
+    public enum RenderTextureFormat { Default = 7 }
 
     public class Texture : Object
     {
@@ -22,12 +22,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
-        public int depth { get; private set; }
-        public RenderTextureFormat format { get; private set; }
         public bool created { get; private set; }
 
         public bool Create() { return created = true; }
@@ -68,10 +64,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] private Material _sharedMaterial;
-
-        public bool enabled { get; set; } = true;
-
-        public Material sharedMaterial { get { return _sharedMaterial; } set { _sharedMaterial = value; } }
 
         /// <summary>This renderer's own material: first use copies the shared one (or makes a blank one), so changes touch no other renderer.</summary>
         public Material material

@@ -9,7 +9,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -54,11 +53,8 @@ namespace UnityEngine
 
         private sealed class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Print("Signed in");
                 if (callback != null) callback(true);
             }

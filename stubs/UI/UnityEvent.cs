@@ -18,8 +18,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { Calls.Add(call); }
 
-        public void RemoveListener(UnityAction call) { Calls.RemoveAll(c => c.Equals(call)); }
-
         public void RemoveAllListeners() { Calls.Clear(); }
 
         // A snapshot, so a listener may add or remove listeners while the event runs.
@@ -42,8 +40,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
 
         public void RemoveListener(UnityAction<T0> call) { Calls.RemoveAll(c => c.Equals(call)); }
-
-        public void RemoveAllListeners() { Calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {
