@@ -57,7 +57,7 @@ public static class Program
         switch (p[0])
         {
             case "wait": EngineHost.Run(float.Parse(Arg(1), CultureInfo.InvariantCulture)); break;
-            case "tap": EngineHost.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f)); EngineHost.Step(); break;
+            case "tap": EngineHost.Tap(ScreenCentre); EngineHost.Step(); break;
             case "swipe":
                 Window top = OpenWindows().FirstOrDefault() ?? throw new InvalidOperationException("no open window");
                 HorizontalScrollSnap snap = top.GetComponentsInChildren<HorizontalScrollSnap>().FirstOrDefault()
@@ -77,7 +77,7 @@ public static class Program
                     button.onClick.Invoke();
                     break;
                 }
-                var pointer = new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
+                var pointer = new PointerEventData(EventSystem.current) { position = ScreenCentre };
                 if (target is IPointerDownHandler down) down.OnPointerDown(pointer);
                 if (target is IPointerUpHandler up) up.OnPointerUp(pointer);
                 ((IPointerClickHandler)target).OnPointerClick(pointer);
@@ -94,6 +94,9 @@ public static class Program
             default: Console.WriteLine("Error: unknown command " + p[0]); break;
         }
     }
+
+    /// <summary>Where a typed tap or click lands.</summary>
+    private static Vector2 ScreenCentre => new Vector2(Screen.width / 2f, Screen.height / 2f);
 
     private static bool Active(Component c) =>
         c != null && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
