@@ -257,6 +257,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReplayShared_PaysAndTheButtonStaysShared()
+        {
+            Cmd("press Settings");
+            EngineHost.Step();
+            Cmd("set Rec true");
+            Cmd("press Back");
+            PlayLevel(GameScenes.Forest, 0);
+            Assert.True(RunUntil(() => Top is CompleteMenu, 6f));
+            Assert.Equal("+30", Label(Win<CompleteMenu>(), "ShareReward"));
+
+            Cmd("press VideoShare");
+            Assert.True(RunUntil(() => Top is CoinsPopup, 1f));
+            Cmd("press Ok");
+            Assert.Equal(54, GM.PlayerCoins);
+            Assert.Equal(1, SavedPlayer().SharedReplaysCount);
+            Assert.Throws<InvalidOperationException>(() => Cmd("press VideoShare"));
+        }
+
+        [Fact]
         public void DeepLink_OpensTheShopOnceLoadingIsOver()
         {
             Cmd("press Play");

@@ -198,6 +198,46 @@ namespace Game.Tests
             EngineHost.Step();
             Assert.Matches("^(4min:5[0-9]|5min:00)sec$", Label(Win<Shop>(), "FreeCoinsTitle"));
             Assert.Throws<InvalidOperationException>(() => Cmd("press FreeCoins"));
+
+            // The cooldown ends while no video is ready: the button hides, and the next opening shows it.
+            Services.AdService ads = UnityEngine.Object.FindObjectOfType<Services.AdService>();
+            typeof(Services.AdService).GetProperty("RewardedVideoReady").SetValue(ads, false);
+            Run(300f);
+            Assert.Throws<ArgumentException>(() => Cmd("press FreeCoins"));
+            Cmd("press Back");
+            ads.LoadRewardedVideo();
+            Cmd("press Shop");
+            EngineHost.Step();
+            Cmd("press FreeCoins");
+            Assert.True(RunUntil(() => Top is CoinsPopup, 2f));
+        }
+
+        /// <summary>Each share-button state shows the same children whatever came before, with one blink at most.</summary>
+        [Fact]
+        public void VideoShareButton_EachStateShowsTheSameWhateverCameBefore()
+        {
+            GameSettings.IsRecording = true;
+            PlayLevel(GameScenes.Forest, 0);
+            Assert.True(RunUntil(() => Top is CompleteMenu, 6f));
+            VideoShareButton button = Win<CompleteMenu>().gameObject.GetComponentInChildren<VideoShareButton>();
+            GameObject Child(string name) =>
+                button.GetComponentsInChildren<Transform>(true).First(t => t.gameObject.name == name).gameObject;
+
+            // A second blink started beside the first would undo each of its swaps.
+            button.State = VideoShareButton.ShareState.InActive;
+            button.State = VideoShareButton.ShareState.Active;
+            button.State = VideoShareButton.ShareState.Active;
+            Run(0.6f);
+            Assert.True(Child("icon").activeSelf);
+            Assert.False(Child("Reward").activeSelf);
+
+            button.State = VideoShareButton.ShareState.TurnedOff;
+            Run(0.6f);
+            Assert.False(Child("icon").activeSelf || Child("Reward").activeSelf);
+
+            button.State = VideoShareButton.ShareState.InActive;
+            button.State = VideoShareButton.ShareState.Shared;
+            Assert.True(button.gameObject.activeSelf);
         }
     }
 }

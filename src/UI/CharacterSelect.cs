@@ -61,6 +61,8 @@ namespace QuavaRa.UI
             base.Open();
             
             // update free coins amount
+            // (the button may have been hidden when the cooldown expired with no video ready)
+            _freeCoinsButton.Active = true;
             if (PluginsManager.Instance.RewardedVideoCooldown != 0)
             {
                 // While the cooldown is running, the button shows a countdown and can't be

@@ -89,6 +89,9 @@ namespace QuavaRa.UI
         {
             base.Open();
 
+            // The button may have been hidden when the cooldown expired with no video ready.
+            _freeCoinsButton.Active = true;
+
             // A nonzero cooldown takes priority: the button shows the timer and stays disabled
             // even if a video is ready.
             if (SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown != 0)

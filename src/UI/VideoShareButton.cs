@@ -80,6 +80,8 @@ namespace QuavaRa.UI
 
                         // The coroutine is started by name because StopCoroutine with a string
                         // only stops coroutines that were started with the same string.
+                        // A blink already running is stopped first, so only one ever runs.
+                        StopCoroutine("RewardAnimation");
                         StartCoroutine("RewardAnimation");
 
                         break;
@@ -98,6 +100,8 @@ namespace QuavaRa.UI
                         // because the blink may have stopped mid-swap.
                         StopCoroutine("RewardAnimation");
 
+                        gameObject.SetActive(true);
+
                         _button.interactable = false;
                         _disabler.SetActive(true);
 
@@ -108,6 +112,8 @@ namespace QuavaRa.UI
                         break;
 
                     case ShareState.TurnedOff:
+
+                        StopCoroutine("RewardAnimation");
 
                         gameObject.SetActive(true);
 
