@@ -92,8 +92,8 @@ namespace QuavaRa {
             }
         }
 
-        void LoadLevel(GameScenes worldIndex, int levelIndex) {
-            var level = ResourcesUtility.LoadLevel(worldIndex, levelIndex);
+        void LoadLevel(GameScenes worldScene, int levelIndex) {
+            var level = ResourcesUtility.LoadLevel(worldScene, levelIndex);
             var characterData = level.Character;
 
             _title = level.General.Title;
@@ -139,22 +139,22 @@ namespace QuavaRa {
                     break;
 
                     case BrushCategory.Misc:
-                    Portal td;
+                    Portal portal;
                     // Only the real portal raises teleport events. Fake portals come from the pool
                     // and never finish the level.
                     if(!brushData.IsFake) {
-                        td = _portal;
-                        td.OnTeleportStarted += OnPlayerStartTeleporting;
-                        td.OnTeleportFinished += OnPlayerTeleported;
+                        portal = _portal;
+                        portal.OnTeleportStarted += OnPlayerStartTeleporting;
+                        portal.OnTeleportFinished += OnPlayerTeleported;
                     }
                     else {
-                        td = _objectGenerator.GetLevelObject<Portal>(brushData.Category);
+                        portal = _objectGenerator.GetLevelObject<Portal>(brushData.Category);
                     }
-                    td.Active = true;
-                    td.transform.parent = transform;
-                    td.Position = brushData.Position.ToVector2() - _camera.Center;
-                    td.Flipped = brushData.Flipped;
-                    td.IsFake = brushData.IsFake;
+                    portal.Active = true;
+                    portal.transform.parent = transform;
+                    portal.Position = brushData.Position.ToVector2() - _camera.Center;
+                    portal.Flipped = brushData.Flipped;
+                    portal.IsFake = brushData.IsFake;
                     break;
 
                     case BrushCategory.Platforms:
@@ -483,7 +483,7 @@ namespace QuavaRa {
 
                 GameManager.Instance.PlayerCoins += coins;
 
-                var worldData = GameManager.Instance.WorldScene.ToString();
+                var worldName = GameManager.Instance.WorldScene.ToString();
                 var thisWorldData = GameManager.Instance.SaveData[GameManager.Instance.WorldScene];
                 var thisLevelData = thisWorldData.Levels[GameManager.Instance.LevelNumber];
 
@@ -542,7 +542,7 @@ namespace QuavaRa {
                 // completed world are stored with this result.
                 GameManager.Instance.SyncPlayerData();
 
-                ResourcesUtility.SaveDataToBson(thisWorldData, worldData, "dat");
+                ResourcesUtility.SaveDataToBson(thisWorldData, worldName, "dat");
 
                 PluginsManager.Instance.LogEvent(new AnalyticsEvent {
                     Category = "Game",

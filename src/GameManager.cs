@@ -546,7 +546,7 @@ namespace QuavaRa
             return _playerData.UnlockedAchievements.Contains(id);
         }
 
-        public Leaderboard GetLeaderboardByid(string id)
+        public Leaderboard GetLeaderboardById(string id)
         {
             return _categorizedLeaderboards[id];
         }
@@ -580,7 +580,7 @@ namespace QuavaRa
 
         public void ReportScore(string id, int score, Action<bool> callback = null)
         {
-            var leaderboard = GetLeaderboardByid(id);
+            var leaderboard = GetLeaderboardById(id);
 
             PluginsManager.Instance.ReportScore(leaderboard.GsId, score, callback);
         }

@@ -23,7 +23,7 @@ namespace QuavaRa
         private float _passedDistance;
         private float _targetDistance;
 
-        private Vector3 _directionMutliplier;
+        private Vector3 _directionMultiplier;
 
         #endregion
 
@@ -32,11 +32,11 @@ namespace QuavaRa
         private void Start()
         {
 			// Any x other than exactly 1 counts as moving left.
-			_directionMutliplier = _cameraToFollow.Direction.x == 1 ? Vector3.right : Vector3.left;
+			_directionMultiplier = _cameraToFollow.Direction.x == 1 ? Vector3.right : Vector3.left;
 
             _cameraToFollow.OnPostMoveUpdate += OnPostMoveUpdate;
 
-            _background.Prepare(_cameraToFollow.Size, _partSizeInPixels, _referencePixelPerUnit, (int)_directionMutliplier.x);
+            _background.Prepare(_cameraToFollow.Size, _partSizeInPixels, _referencePixelPerUnit, (int)_directionMultiplier.x);
             _targetDistance = _background.PartSize.x;
 
             // The start is random within the strip, keeping the camera view inside it.
@@ -47,7 +47,7 @@ namespace QuavaRa
             // Counts how many part widths lie between the start and the strip's trailing end;
             // whole ones become Rearrange calls and the remainder goes into _passedDistance. E.g.
             // 2.4 parts gives two calls and 0.4 of a width carried over.
-            float count = Mathf.Abs((x + maxX * _directionMutliplier.x) / _targetDistance);
+            float count = Mathf.Abs((x + maxX * _directionMultiplier.x) / _targetDistance);
             int iterations = (int)count;
 			
 			for (int i = 0; i < iterations; i++)
@@ -74,7 +74,7 @@ namespace QuavaRa
         {
             float shift = shiftX * _speed;
 
-            transform.position += _directionMutliplier * shift;
+            transform.position += _directionMultiplier * shift;
             _passedDistance += shift;
 
             // At most one Rearrange per move, so a shift larger than one part width per frame

@@ -52,11 +52,11 @@ namespace QuavaRa.UI
 
         // Both positions are captured first, because the email position is overwritten before
         // privacy uses it.
-        Vector2 pos1 = _recordElement.anchoredPosition;
-        Vector2 pos2 = _emailSupportElement.anchoredPosition;
+        Vector2 recordPosition = _recordElement.anchoredPosition;
+        Vector2 emailSupportPosition = _emailSupportElement.anchoredPosition;
 
-        _emailSupportElement.anchoredPosition = pos1;
-        _privacyPolicyElement.anchoredPosition = pos2;
+        _emailSupportElement.anchoredPosition = recordPosition;
+        _privacyPolicyElement.anchoredPosition = emailSupportPosition;
       }
     }
 

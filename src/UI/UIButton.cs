@@ -134,9 +134,9 @@ namespace QuavaRa.UI
 
             while (timeLeft > 0)
             {
-                yield return StartCoroutine(CoroutineUtilities.WaitForRealTime(1f));
+                yield return StartCoroutine(CoroutineUtilities.WaitForRealTime(_timerTick));
 
-                timeLeft -= 1;
+                timeLeft -= _timerTick;
 
                 TitleText = PrintTimeSpan(timeLeft);
             }
