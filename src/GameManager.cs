@@ -201,7 +201,7 @@ namespace QuavaRa
             {
                 // Enum.Parse throws if the active scene's name does not match a GameScenes member
                 // exactly.
-                return (GameScenes)Enum.Parse(typeof(GameScenes), UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                return (GameScenes)Enum.Parse(typeof(GameScenes), SceneManager.GetActiveScene().name);
             }
         }
 
@@ -405,7 +405,7 @@ namespace QuavaRa
 
 			yield return new WaitForSeconds (_splashScreenTime);
 
-			var loading = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync((int)GameScenes.MainMenu);
+			var loading = SceneManager.LoadSceneAsync((int)GameScenes.MainMenu);
 			loading.allowSceneActivation = false;
 
 			while(!loading.isDone)
@@ -519,7 +519,7 @@ namespace QuavaRa
 
 		public void LoadScene(GameScenes scene)
 		{
-			UnityEngine.SceneManagement.SceneManager.LoadScene(scene.ToString());
+			SceneManager.LoadScene(scene.ToString());
 		}
 
 		/// <summary>
@@ -530,7 +530,7 @@ namespace QuavaRa
 		{
 			_sceneToLoad = scene;
 
-			UnityEngine.SceneManagement.SceneManager.LoadScene(GameScenes.Loading.ToString());
+			SceneManager.LoadScene(GameScenes.Loading.ToString());
 		}
 
         /// <summary>

@@ -25,9 +25,9 @@ namespace QuavaRa.UI
     void OnShineAnimationStarted()
     {
       // The shine sound is skipped while music is paused.
-      if(SingletonMonoBehaviour<AudioManager>.Instance.MusicSourcePaused == false)
+      if(AudioManager.Instance.MusicSourcePaused == false)
       {
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("GoldenButtonShine");
+        AudioManager.Instance.PlaySfx("GoldenButtonShine");
       }
     }
   }

@@ -29,7 +29,7 @@ namespace QuavaRa.UI
 
       _coinsFrame.UpdateValue();
       // The label is refreshed on every open, so it follows the current remote price.
-      _skipLevelButton.PriceText = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.SkipLevelPrice.ToString();
+      _skipLevelButton.PriceText = PluginsManager.Instance.RemoteData.SkipLevelPrice.ToString();
     }
 
     public override void Close()
@@ -39,7 +39,7 @@ namespace QuavaRa.UI
 
     public void OnResumeButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
       if (OnGameResume != null)
       {
@@ -50,25 +50,25 @@ namespace QuavaRa.UI
     public void OnSkipLevelButtonClicked()
     {
       // The price is read again at click time rather than taken from the label shown at Open.
-      if(SingletonMonoBehaviour<GameManager>.Instance.PlayerCoins >= SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.SkipLevelPrice)
+      if(GameManager.Instance.PlayerCoins >= PluginsManager.Instance.RemoteData.SkipLevelPrice)
       {
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("GoldenButtonClicked");
+        AudioManager.Instance.PlaySfx("GoldenButtonClicked");
 
-        var popup = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>();
+        var popup = UIManager.Instance.GetWindow<CoinsPopup>();
         // The popup gets the price as a negative amount.
-        popup.Amount = -SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.SkipLevelPrice;
+        popup.Amount = -PluginsManager.Instance.RemoteData.SkipLevelPrice;
         // Assigning replaces any earlier OK handler. The skip, the coin refresh and the analytics
         // event happen only after the player confirms.
         popup.OnOkClicked = () =>
         { 
           _coinsFrame.UpdateValue();
 
-          SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+          PluginsManager.Instance.LogEvent(new AnalyticsEvent()
           {
             Category = "Game",
             Action = "LevelSkipped",
-            Label = string.Format("{0}-{1}", SingletonMonoBehaviour<GameManager>.Instance.WorldIndex, SingletonMonoBehaviour<GameManager>.Instance.LevelNumber),
-            Value = -SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.SkipLevelPrice
+            Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
+            Value = -PluginsManager.Instance.RemoteData.SkipLevelPrice
           });
 
           if (OnSkipLevel != null)
@@ -77,29 +77,29 @@ namespace QuavaRa.UI
           }
         };
 
-        SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>());
+        UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<CoinsPopup>());
       }
       else
       {
         // This subscribes before the shop opens so its close is seen. The handler detaches itself
         // once a Shop closes.
-        SingletonMonoBehaviour<UIManager>.Instance.OnWindowClose += OnWindowClose;
+        UIManager.Instance.OnWindowClose += OnWindowClose;
 
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("BagOfCoinsClicked");
-        SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(SingletonMonoBehaviour<UIManager>.Instance.GetWindow<Shop>());
+        AudioManager.Instance.PlaySfx("BagOfCoinsClicked");
+        UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<Shop>());
       }
     }
 
     public void OnRestartButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
       // Deaths sends the count the owner stored in DeathCount.
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Game",
         Action = "LevelResetPause",
-        Label = string.Format("{0}-{1}", SingletonMonoBehaviour<GameManager>.Instance.WorldIndex, SingletonMonoBehaviour<GameManager>.Instance.LevelNumber),
+        Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
         Deaths = DeathCount.ToString()
       });
 
@@ -112,15 +112,15 @@ namespace QuavaRa.UI
     public void OnMenuButtonClicked()
     {
       // The menu scene loads only after recording has stopped.
-      SingletonMonoBehaviour<PluginsManager>.Instance.StopRecording(() =>
+      PluginsManager.Instance.StopRecording(() =>
       {
-        SingletonMonoBehaviour<AudioManager>.Instance.StopCharacterSound();
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+        AudioManager.Instance.StopCharacterSound();
+        AudioManager.Instance.PlaySfx("ButtonClicked");
 
         // timeScale carries across scene loads, so normal speed is restored before the menu loads.
         Time.timeScale = 1.0f;
-        SingletonMonoBehaviour<GameManager>.Instance.DefaultMenu = MenuType.LevelSelect;
-        SingletonMonoBehaviour<GameManager>.Instance.LoadSceneAsync(GameScenes.Menu);
+        GameManager.Instance.DefaultMenu = MenuType.LevelSelect;
+        GameManager.Instance.LoadSceneAsync(GameScenes.Menu);
       });
     }
 
@@ -133,7 +133,7 @@ namespace QuavaRa.UI
       Shop shop = window as Shop;
       if (shop != null)
       {
-        SingletonMonoBehaviour<UIManager>.Instance.OnWindowClose -= OnWindowClose;
+        UIManager.Instance.OnWindowClose -= OnWindowClose;
         _coinsFrame.UpdateValue();
       }
     }

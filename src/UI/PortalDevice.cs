@@ -37,7 +37,7 @@ namespace QuavaRa.UI
 
     public void OnAnimationStarted()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("PortalDeviceWorking0");
+      AudioManager.Instance.PlaySfx("PortalDeviceWorking0");
 
       // The integer Random.Range excludes its upper bound, so the index runs from 0 to Count - 1.
       // The list needs at least one icon.
@@ -48,17 +48,17 @@ namespace QuavaRa.UI
 
     void OnPortalDeviceRotate()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("PortalDeviceWorking0");
+      AudioManager.Instance.PlaySfx("PortalDeviceWorking0");
     }
 
     void OnPortalDeviceOpen()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("PortalDeviceWorking1");
+      AudioManager.Instance.PlaySfx("PortalDeviceWorking1");
     }
 
     void OnPortalDeviceClose()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("PortalDeviceWorking1");
+      AudioManager.Instance.PlaySfx("PortalDeviceWorking1");
     }
   }
 }

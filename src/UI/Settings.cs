@@ -41,10 +41,10 @@ namespace QuavaRa.UI
       _soundSlider.onValueChanged.AddListener(OnSoundSliderValueChanged);
       _recButton.OnValueChanged += OnRecordingValueChanged;
 
-      _versionLabel.text = string.Format("{0} {1}", ScriptLocalization.Version, SingletonMonoBehaviour<GameManager>.Instance.Version);
+      _versionLabel.text = string.Format("{0} {1}", ScriptLocalization.Version, GameManager.Instance.Version);
 
       // Recording is unavailable unless it is both supported and ready.
-      if(SingletonMonoBehaviour<PluginsManager>.Instance.IsRecordingSupported == false || SingletonMonoBehaviour<PluginsManager>.Instance.IsReadyForRecording == false)
+      if(PluginsManager.Instance.IsRecordingSupported == false || PluginsManager.Instance.IsReadyForRecording == false)
       {
         // The record row is hidden and the rows below move up one slot. Email takes the record
         // row's place and privacy takes email's old place.
@@ -83,9 +83,9 @@ namespace QuavaRa.UI
 
     public void OnBackButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
       // This closes whichever window is active, which is expected to be this one.
-      SingletonMonoBehaviour<UIManager>.Instance.CloseActiveWindow();
+      UIManager.Instance.CloseActiveWindow();
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ namespace QuavaRa.UI
     /// </summary>
     public void OnMusicSliderValueChanged(float value)
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.MusicVolume = value;
+      AudioManager.Instance.MusicVolume = value;
       GameSettings.MusicVolume = value;
     }
 
@@ -103,9 +103,9 @@ namespace QuavaRa.UI
     /// </summary>
     public void OnMusicSliderClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "Music"
@@ -114,15 +114,15 @@ namespace QuavaRa.UI
 
     public void OnSoundSliderValueChanged(float value)
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.SoundVolume = value;
+      AudioManager.Instance.SoundVolume = value;
       GameSettings.SoundVolume = value;
     }
 
     public void OnSoundSliderClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "FX"
@@ -134,10 +134,10 @@ namespace QuavaRa.UI
     /// </summary>
     public void OnRecordingValueChanged(bool value)
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
       GameSettings.IsRecording = value;
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "Record",
@@ -147,10 +147,10 @@ namespace QuavaRa.UI
 
     public void OnEmailSupportButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
-      SingletonMonoBehaviour<PluginsManager>.Instance.EmailSupport();
+      AudioManager.Instance.PlaySfx("ButtonClicked");
+      PluginsManager.Instance.EmailSupport();
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "Support",
@@ -159,14 +159,14 @@ namespace QuavaRa.UI
 
     public void OnPrivacyPolicyButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
       // Every link reuses the single WebView window and sets its Url before opening it.
-      var popup = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<WebView>();
+      var popup = UIManager.Instance.GetWindow<WebView>();
       popup.Url = "http://alrenor.com/privacy/";
-      SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(popup);
+      UIManager.Instance.OpenWindow(popup);
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "Privacy",
@@ -175,13 +175,13 @@ namespace QuavaRa.UI
 
     public void OnFacebookButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
-      var popup = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<WebView>();
+      var popup = UIManager.Instance.GetWindow<WebView>();
       popup.Url = "https://www.facebook.com/SampleGamePage/";
-      SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(popup);
+      UIManager.Instance.OpenWindow(popup);
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "FB",
@@ -190,13 +190,13 @@ namespace QuavaRa.UI
 
     public void OnTwitterButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
 
-      var popup = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<WebView>();
+      var popup = UIManager.Instance.GetWindow<WebView>();
       popup.Url = "https://twitter.com/alrenor";
-      SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(popup);
+      UIManager.Instance.OpenWindow(popup);
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "Twitter",
@@ -205,10 +205,10 @@ namespace QuavaRa.UI
 
     public void OnRateButtonClicked()
     {
-      SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+      AudioManager.Instance.PlaySfx("ButtonClicked");
       UniRate.Instance.RateIfNetworkAvailable();
 
-      SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+      PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
         Category = "Settings",
         Action = "RateMe",

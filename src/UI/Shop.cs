@@ -34,14 +34,14 @@ namespace QuavaRa.UI
             // order and InAppItems at least as many entries as _items; a duplicate id throws in
             // Dictionary.Add.
             for (int i = 0; i < _items.Count; ++i)
-                _categorizedItems.Add(SingletonMonoBehaviour<PluginsManager>.Instance.InAppItems[i].Id, _items[i]);
+                _categorizedItems.Add(PluginsManager.Instance.InAppItems[i].Id, _items[i]);
 
-            if (SingletonMonoBehaviour<PluginsManager>.Instance.StoreController != null &&
-                SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products != null)
+            if (PluginsManager.Instance.StoreController != null &&
+                PluginsManager.Instance.StoreController.products != null)
             {
-                for (int i = 0; i < SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products.all.Length; ++i)
+                for (int i = 0; i < PluginsManager.Instance.StoreController.products.all.Length; ++i)
                 {
-                    Product product = SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products.all[i];
+                    Product product = PluginsManager.Instance.StoreController.products.all[i];
 
                     // Store products without a matching ShopItem are skipped and get no click
                     // listener.
@@ -54,7 +54,7 @@ namespace QuavaRa.UI
 
                         // A purchase recorded locally wins over store availability, so an owned
                         // item stays disabled even when the store reports it unavailable.
-                        if (SingletonMonoBehaviour<GameManager>.Instance.IsItemPurchased(product.definition.id))
+                        if (GameManager.Instance.IsItemPurchased(product.definition.id))
                         {
                             item.Price = ScriptLocalization.Purchased;
                             item.Disabled = true;
@@ -63,8 +63,8 @@ namespace QuavaRa.UI
                         {
                             // Throws KeyNotFoundException if the remote data has no entry for this
                             // product id.
-                            int         value   = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.InAppItems[product.definition.id].Value;
-                            ProductType type    = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.InAppItems[product.definition.id].Type;
+                            int         value   = PluginsManager.Instance.RemoteData.InAppItems[product.definition.id].Value;
+                            ProductType type    = PluginsManager.Instance.RemoteData.InAppItems[product.definition.id].Type;
 
                             // Consumables show their coin amount as the title, e.g. a Value of 500
                             // shows "500"; other products show the store title in upper case.
@@ -94,14 +94,14 @@ namespace QuavaRa.UI
 
             // A nonzero cooldown takes priority: the button shows the timer and stays disabled
             // even if a video is ready.
-            if (SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown != 0)
+            if (PluginsManager.Instance.RewardedVideoCooldown != 0)
             {
-                _freeCoinsButton.ApplyTimer(SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown);
+                _freeCoinsButton.ApplyTimer(PluginsManager.Instance.RewardedVideoCooldown);
                 _freeCoinsButton.Interactable = false;
             } 
-            else if (SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoAvailable)
+            else if (PluginsManager.Instance.RewardedVideoAvailable)
             {
-                _freeCoinsButton.TitleText      = string.Format(ScriptLocalization.GetCoins, SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.WatchVideoReward);
+                _freeCoinsButton.TitleText      = string.Format(ScriptLocalization.GetCoins, PluginsManager.Instance.RemoteData.WatchVideoReward);
                 _freeCoinsButton.Interactable   = true;
             }
             else
@@ -112,13 +112,13 @@ namespace QuavaRa.UI
 
             // Subscriptions live only while the window is open; Close removes exactly these
             // handlers, so each added here needs its removal there.
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnRewardedVideoCompleted        += OnRewardedVideoCompleted;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnRewardedVideoTimerExpired     += OnRewardedVideoTimerExpired;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchaseInAppCompleted        += OnPurchaseCompleted;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchaseInAppFailed           += OnPurchaseFailed;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchasesRestored             += OnPurchasesRestored;
+            PluginsManager.Instance.OnRewardedVideoCompleted        += OnRewardedVideoCompleted;
+            PluginsManager.Instance.OnRewardedVideoTimerExpired     += OnRewardedVideoTimerExpired;
+            PluginsManager.Instance.OnPurchaseInAppCompleted        += OnPurchaseCompleted;
+            PluginsManager.Instance.OnPurchaseInAppFailed           += OnPurchaseFailed;
+            PluginsManager.Instance.OnPurchasesRestored             += OnPurchasesRestored;
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnGamePause                     += OnPause;
+            PluginsManager.Instance.OnGamePause                     += OnPause;
 
             _coinsFrame.UpdateValue();
         }
@@ -127,19 +127,19 @@ namespace QuavaRa.UI
         {
             base.Close();
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnRewardedVideoCompleted        -= OnRewardedVideoCompleted;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnRewardedVideoTimerExpired     -= OnRewardedVideoTimerExpired;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchaseInAppCompleted        -= OnPurchaseCompleted;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchaseInAppFailed           -= OnPurchaseFailed;
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnPurchasesRestored             -= OnPurchasesRestored;
+            PluginsManager.Instance.OnRewardedVideoCompleted        -= OnRewardedVideoCompleted;
+            PluginsManager.Instance.OnRewardedVideoTimerExpired     -= OnRewardedVideoTimerExpired;
+            PluginsManager.Instance.OnPurchaseInAppCompleted        -= OnPurchaseCompleted;
+            PluginsManager.Instance.OnPurchaseInAppFailed           -= OnPurchaseFailed;
+            PluginsManager.Instance.OnPurchasesRestored             -= OnPurchasesRestored;
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.OnGamePause                     -= OnPause;
+            PluginsManager.Instance.OnGamePause                     -= OnPause;
         }
 
         public void OnBackButtonClicked()
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
-            SingletonMonoBehaviour<UIManager>.Instance.CloseActiveWindow();
+            AudioManager.Instance.PlaySfx("ButtonClicked");
+            UIManager.Instance.CloseActiveWindow();
         }
 
         /// <summary>
@@ -147,17 +147,17 @@ namespace QuavaRa.UI
         /// </summary>
         public void OnStoreItemClicked(int index)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
+            AudioManager.Instance.PlaySfx("ButtonClicked");
             
-            Product product = SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products.all[index];
-            SingletonMonoBehaviour<PluginsManager>.Instance.PurchaseItem(product);
+            Product product = PluginsManager.Instance.StoreController.products.all[index];
+            PluginsManager.Instance.PurchaseItem(product);
 
             // Logs only the last dot-separated segment, e.g. "com.game.coins100" becomes
             // "CLK-coins100".
             string shortId = product.definition.id.Split('.').Last();
             shortId = string.Format("{0}-{1}", "CLK", shortId);
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
                 Category    = "Shop",
                 Action      = shortId
@@ -166,10 +166,10 @@ namespace QuavaRa.UI
 
         public void OnRewardedVideoButtonClicked()
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("GoldenButtonClicked");
-            SingletonMonoBehaviour<PluginsManager>.Instance.ShowRewardedVideo();
+            AudioManager.Instance.PlaySfx("GoldenButtonClicked");
+            PluginsManager.Instance.ShowRewardedVideo();
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
                 Category    = "Shop",
                 Action      = "GetCoins"
@@ -178,10 +178,10 @@ namespace QuavaRa.UI
 
         public void OnRestorePurchasesButtonClicked()
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySfx("ButtonClicked");
-            SingletonMonoBehaviour<PluginsManager>.Instance.RestorePurchases();
+            AudioManager.Instance.PlaySfx("ButtonClicked");
+            PluginsManager.Instance.RestorePurchases();
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
                 Category    = "Shop",
                 Action      = "Restore"
@@ -194,35 +194,35 @@ namespace QuavaRa.UI
         /// </summary>
         public void OnRewardedVideoCompleted()
         {
-            CoinsPopup popup    = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>();
-            popup.Amount        = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.WatchVideoReward;
+            CoinsPopup popup    = UIManager.Instance.GetWindow<CoinsPopup>();
+            popup.Amount        = PluginsManager.Instance.RemoteData.WatchVideoReward;
             popup.OnOkClicked   = () =>
             {
                 _coinsFrame.UpdateValue();
                 // The cooldown starts before ApplyTimer so the button reads the new
                 // RewardedVideoCooldown.
-                SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoTimer(SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.DelayBetweenRewardedVideo);
+                PluginsManager.Instance.RewardedVideoTimer(PluginsManager.Instance.RemoteData.DelayBetweenRewardedVideo);
                 _freeCoinsButton.Interactable       = false;
-                _freeCoinsButton.ApplyTimer(SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown);
+                _freeCoinsButton.ApplyTimer(PluginsManager.Instance.RewardedVideoCooldown);
 
-                SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+                PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                 {
                     Category    = "Shop",
                     Action      = "ReceivedCoins",
-                    Value       = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.WatchVideoReward
+                    Value       = PluginsManager.Instance.RemoteData.WatchVideoReward
                 });
             };
-            SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>());
+            UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<CoinsPopup>());
         }
 
         public void OnRewardedVideoTimerExpired()
         {
             _freeCoinsButton.StopTimer();
             _freeCoinsButton.Interactable   = true;
-            _freeCoinsButton.TitleText      = string.Format(ScriptLocalization.GetCoins, SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.WatchVideoReward);
+            _freeCoinsButton.TitleText      = string.Format(ScriptLocalization.GetCoins, PluginsManager.Instance.RemoteData.WatchVideoReward);
             // Active follows video availability, so the button is hidden rather than left enabled
             // when no video can be shown.
-            _freeCoinsButton.Active         = SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoAvailable;
+            _freeCoinsButton.Active         = PluginsManager.Instance.RewardedVideoAvailable;
         }
 
         /// <summary>
@@ -231,17 +231,17 @@ namespace QuavaRa.UI
         /// </summary>
         public void OnPurchaseCompleted(Product product)
         {
-            InAppData data = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.InAppItems[product.definition.id];
+            InAppData data = PluginsManager.Instance.RemoteData.InAppItems[product.definition.id];
 
             if (data.Type == ProductType.Consumable)
             {
-                CoinsPopup popup    = SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>();
+                CoinsPopup popup    = UIManager.Instance.GetWindow<CoinsPopup>();
                 popup.Amount        = data.Value;
                 popup.OnOkClicked   = () =>
                 {
                     _coinsFrame.UpdateValue();
                 };
-                SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(SingletonMonoBehaviour<UIManager>.Instance.GetWindow<CoinsPopup>());
+                UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<CoinsPopup>());
             } 
             else
             {
@@ -252,7 +252,7 @@ namespace QuavaRa.UI
 
             // Quantity is always 1; Revenue is the localized price converted from decimal to
             // double.
-            SingletonMonoBehaviour<PluginsManager>.Instance.LogInApp(new AnalyticsInApp()
+            PluginsManager.Instance.LogInApp(new AnalyticsInApp()
             {
                 TransactionId       = product.transactionID,
                 Name                = product.metadata.localizedTitle,
@@ -266,7 +266,7 @@ namespace QuavaRa.UI
             string shortId = product.definition.id.Split('.').Last();
             shortId = string.Format("{0}-{1}", "IAP", shortId);
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent()
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
                 Category    = "Shop",
                 Action      = shortId,
@@ -287,15 +287,15 @@ namespace QuavaRa.UI
         {
             if (success)
             {
-                for (int i = 0; i < SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products.all.Length; ++i)
+                for (int i = 0; i < PluginsManager.Instance.StoreController.products.all.Length; ++i)
                 {
-                    Product product = SingletonMonoBehaviour<PluginsManager>.Instance.StoreController.products.all[i];
+                    Product product = PluginsManager.Instance.StoreController.products.all[i];
 
                     if (product.definition.type == ProductType.NonConsumable &&
                         product.hasReceipt)
                     {
                         // Throws if a restored product id is missing from the remote data.
-                        InAppData data = SingletonMonoBehaviour<PluginsManager>.Instance.RemoteData.InAppItems[product.definition.id];
+                        InAppData data = PluginsManager.Instance.RemoteData.InAppItems[product.definition.id];
                         InAppData.NonConsumableType type = (InAppData.NonConsumableType)data.Value;
 
                         ProcessNonConsumablePurchase(product.definition.id, type);
@@ -310,8 +310,8 @@ namespace QuavaRa.UI
         /// </summary>
         private void ProcessNonConsumablePurchase(string id, InAppData.NonConsumableType type)
         {
-            if (!SingletonMonoBehaviour<GameManager>.Instance.IsItemPurchased(id))
-                SingletonMonoBehaviour<GameManager>.Instance.AddPurchasedItem(id);
+            if (!GameManager.Instance.IsItemPurchased(id))
+                GameManager.Instance.AddPurchasedItem(id);
 
             // Throws KeyNotFoundException if no ShopItem was mapped to this id in Start.
             ShopItem item = _categorizedItems[id];
@@ -328,8 +328,8 @@ namespace QuavaRa.UI
 
                     for (int i = 0; i < characterCount; ++i)
                     {
-                        if (!SingletonMonoBehaviour<GameManager>.Instance.IsCharacterUnlocked(i))
-                            SingletonMonoBehaviour<GameManager>.Instance.UnlockCharacter(i);
+                        if (!GameManager.Instance.IsCharacterUnlocked(i))
+                            GameManager.Instance.UnlockCharacter(i);
                     }
 
                     break;
@@ -340,12 +340,12 @@ namespace QuavaRa.UI
         {
             // The timer is stopped on pause and re-applied from the current RewardedVideoCooldown
             // on resume, so the display picks up the remaining time after the pause.
-            if (SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown != 0)
+            if (PluginsManager.Instance.RewardedVideoCooldown != 0)
             {
                 if (pause)
                     _freeCoinsButton.StopTimer();
                 else
-                    _freeCoinsButton.ApplyTimer(SingletonMonoBehaviour<PluginsManager>.Instance.RewardedVideoCooldown);
+                    _freeCoinsButton.ApplyTimer(PluginsManager.Instance.RewardedVideoCooldown);
             }
         }
     }
