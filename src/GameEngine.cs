@@ -464,8 +464,8 @@ namespace QuavaRa {
                     CoinsCollected = _totalCoins;
                     break;
                     case Character.Zombie:
-                    // Integer division already truncates, so 5 deaths become 2.
-                    DeathCount = Mathf.FloorToInt(_deathCount / 2);
+                    // Integer division truncates, so 5 deaths become 2.
+                    DeathCount = _deathCount / 2;
                     break;
                     case Character.Ghost:
                     _rewardAmount *= 2;

@@ -612,7 +612,7 @@ namespace QuavaRa
 
             yield return new WaitForEndOfFrame();
 
-            UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<QuavaRa.UI.Shop>());
+            UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<Shop>());
         }
 
 		#endregion

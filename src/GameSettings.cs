@@ -61,7 +61,7 @@ namespace QuavaRa
         {
             get
             {
-                return PlayerPrefs.GetInt(IS_RECORDING_KEY, 0) == 1 ? true : false;
+                return PlayerPrefs.GetInt(IS_RECORDING_KEY, 0) == 1;
             }
             set
             {
@@ -76,7 +76,7 @@ namespace QuavaRa
         {
             get
             {
-                return PlayerPrefs.GetInt(IS_FIRST_LAUNCH, 1) == 1 ? true : false;
+                return PlayerPrefs.GetInt(IS_FIRST_LAUNCH, 1) == 1;
             }
             set
             {
